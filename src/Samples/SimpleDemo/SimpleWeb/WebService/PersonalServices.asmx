@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="PersonalServices.asmx.cs" Class="WebService.PersonalServices" %>
