@@ -45,8 +45,7 @@ namespace WebService
                 HttpContext.Current.Response.End();
                 return;
             }
-            string retVal = callback + "(" + JsonConvert.SerializeObject(response,Formatting.Indented) + ")";
-            HttpContext.Current.Response.Write(retVal);
+            HttpContext.Current.Response.Write(callback + "(" + JsonConvert.SerializeObject(response,Formatting.Indented) + ")");
             HttpContext.Current.Response.End();
         }
 
